@@ -2,7 +2,6 @@ using UMath = Mono.Util.UMath;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using UnityEngine.U2D;
 using UnityEngine.InputSystem;
 
 /// <summary>
