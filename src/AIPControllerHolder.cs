@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Owns the AI controls a DuoController uses when the player is not controlling it.
+/// </summary>
+public class AIPControllerHolder : MonoBehaviour {
+	// An initializer, so the controller exists before any Awake reads it.
+	public AIPController controller = new AIPController();
+}
