@@ -33,9 +33,15 @@ public class DialogueManager: DialogueUIBehaviour {
         controls = new Controls ();
     }
 
-    void OnEnable () => controls.Enable ();
+    void OnEnable () {
+        controls.Enable ();
+        SingletonBehaviour<RoomProperties>.Instance.ResetRoom += OnRoomReset;
+    }
 
-    void OnDisable () => controls.Disable ();
+    void OnDisable () {
+        controls.Disable ();
+        SingletonBehaviour<RoomProperties>.Instance.ResetRoom -= OnRoomReset;
+    }
 
     /// <summary>
     /// A room reset ends any running dialogue and stops the runner.
