@@ -338,20 +338,31 @@ namespace UnityEngine {
 		static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 			? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 
-		/// <summary>Fills the null serialised fields as Unity's serialiser does: "", empty arrays and lists, new [Serializable] objects.</summary>
+		static bool IsSerializedClass(Type t) => t.IsClass && !t.IsAbstract && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
+			&& !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false);
+
+		/// <summary>
+		/// Fills what Unity's serialiser never leaves null: strings (""), arrays, lists, and
+		/// [Serializable] objects, also as array and list elements.
+		/// </summary>
 		internal static void InitSerialized(object target, int depth) {
 			if (depth > 7) return;
 			foreach (FieldInfo f in SerializedFields(target.GetType())) {
-				if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsInterface) continue;
 				Type t = f.FieldType;
-				if (t == typeof(string)) f.SetValue(target, "");
-				else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
-				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
-				else if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false)) {
-					object value = New(t);
-					InitSerialized(value, depth + 1);
+				if (typeof(Object).IsAssignableFrom(t) || t.IsInterface) continue;
+				object value = f.GetValue(target);
+				if (value == null) {
+					value = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0)
+						: t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) || IsSerializedClass(t) ? New(t) : null;
 					f.SetValue(target, value);
 				}
+				if (value is IList list) {
+					Type element = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : typeof(object);
+					for (int i = 0; i < list.Count && IsSerializedClass(element); i++) {
+						if (list[i] == null) list[i] = New(element);
+						InitSerialized(list[i], depth + 1);
+					}
+				} else if (value != null && IsSerializedClass(value.GetType())) InitSerialized(value, depth + 1);
 			}
 		}
 

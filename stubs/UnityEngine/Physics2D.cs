@@ -122,7 +122,7 @@ namespace UnityEngine {
 	}
 
 	public static class Physics2D {
-		public static bool queriesHitTriggers = true;
+		public static bool queriesHitTriggers = true, queriesStartInColliders = true;
 		static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 		static readonly int[] layerMasks = NewMasks();
 		static Dictionary<(int, int), (Collider2D a, Collider2D b, bool trigger)> touching = new Dictionary<(int, int), (Collider2D, Collider2D, bool)>();
@@ -150,10 +150,10 @@ namespace UnityEngine {
 			RaycastHit2D[] hits = CircleCastAll(origin, radius, direction, distance, layerMask);
 			return hits.Length > 0 ? hits[0] : default;
 		}
-		/// <summary>A circle swept against collider bounds grown by the radius; a start inside hits at distance 0.</summary>
+		/// <summary>A circle swept against collider bounds grown by the radius; a start inside hits at distance 0 unless queriesStartInColliders is off.</summary>
 		public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = Mathf.Infinity, int layerMask = -1) =>
 			Sweep(origin, new Vector2(radius, radius), direction, distance,
-				c => (layerMask & 1 << c.gameObject.layer) != 0 && (queriesHitTriggers || !c.isTrigger)).ToArray();
+				c => (layerMask & 1 << c.gameObject.layer) != 0 && (queriesHitTriggers || !c.isTrigger)).FindAll(h => queriesStartInColliders || h.distance > 0).ToArray();
 
 		/// <summary>Slab test of a box of half size `half` moving from origin against each accepted collider's bounds.</summary>
 		internal static List<RaycastHit2D> Sweep(Vector2 origin, Vector2 half, Vector2 direction, float distance, Func<Collider2D, bool> accept) {
@@ -235,7 +235,7 @@ namespace UnityEngine {
 			ignored.Clear();
 			touching.Clear();
 			Array.Fill(layerMasks, -1);
-			queriesHitTriggers = true;
+			queriesHitTriggers = queriesStartInColliders = true;
 		}
 	}
 }
