@@ -81,7 +81,6 @@ public abstract class WeightedRandom<T, G> where G : WeightedItem<T>
                 a.weightHasChanged = false;
             }
         }
-        previousIndex = -1;
         return r;
     }
 
