@@ -73,6 +73,7 @@ public class Health : Entity {
 
 	protected void OnEnable() {
 		base.OnEnable();
+		isInvincible = false;
 		MaxHeal();
 		SetHitstun(false);
 	}
