@@ -98,7 +98,6 @@ public class DuoController : MonoBehaviour {
 		// Holders are dropped on disable, so anything still holding must add itself again after
 		// re-enable.
 		holders.Clear();
-		holdBuffer = false;
 
 		if (playerControls != null) { playerControls.DisableControls(); }
 		if (animator) { animator.CheckSetBool("Online", false); }

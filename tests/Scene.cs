@@ -27,6 +27,8 @@ public abstract class SceneTest {
 		DialogueSpeaker.activeSpeakers.Clear();
 		DialogueSpeaker.closestSpeakerToPlayer = null;
 		DialogueManager.activeSpeaker = null;
+		DialogueManager.dialogueRunner = null;
+		typeof(ControlSchemeReader).GetProperty("isController").SetValue(null, false);
 		Random.InitState(1);
 	}
 
