@@ -1,0 +1,73 @@
+using UnityEngine;
+using Xunit;
+
+public class BulletTests : CombatTest {
+	[Fact]
+	public void BulletFliesAtItsSpeedAndDiesDamagingTheEnemyItHits() {
+		Arm(BulletPrefab(5));
+		Health enemy = Enemy(3);
+		Bullet shot = Fire();
+		Seconds(0.2f);
+		Assert.Equal(1, shot.transform.position.x, 3);
+		Seconds(0.4f);
+		Assert.Equal(1, enemy.health);
+		Assert.False(shot);
+		Assert.Empty(gun.activeBullets);
+	}
+
+	[Fact]
+	public void BulletDiesAtItsLifespanOrSoonAfterLeavingTheScreen() {
+		Bullet prefab = BulletPrefab(1);
+		prefab.lifespan = 0.5f;
+		Arm(prefab, 0.1f);
+		Bullet shot = Fire();
+		Seconds(0.6f);
+		Assert.False(shot);
+		prefab.lifespan = 8;
+		prefab.speed = 10;
+		shot = Fire();
+		Seconds(3.3f);
+		Assert.True(shot);
+		Seconds(0.4f);
+		Assert.False(shot);
+	}
+
+	[Fact]
+	public void DamageGrowsWithTheSpeedBoostWithinOneToFourTimes() {
+		Arm(BulletPrefab(4), 0.1f);
+		Health enemy = Enemy(2, 0, 20);
+		foreach ((float boost, int damage) in new[] { (0.5f, 1), (2.9f, 2), (9f, 4) }) {
+			int before = enemy.health;
+			Fire().speed *= boost;
+			Seconds(1);
+			Assert.Equal(damage, before - enemy.health);
+		}
+	}
+
+	[Fact]
+	public void BulletSparesItsShooterAndSurvivesAHitLosingHealthWhenNotDieOnEntityHit() {
+		Bullet prefab = BulletPrefab(5);
+		prefab.dieOnEntityHit = false;
+		prefab.GetComponent<Health>().maxHealth = 3;
+		Arm(prefab);
+		Health enemy = Enemy(3);
+		Bullet shot = Fire();
+		while (enemy.health == 2 && Time.time < 1) Frames(1);
+		Assert.Equal(1, enemy.health);
+		Assert.Equal(2, shot.health.health);
+		Assert.True(new Vector2(-1, 0) == shot.bulletDirection);
+		Assert.Equal(6, player.GetComponent<Health>().health);
+	}
+
+	[Fact]
+	public void BodyWithAHitboxIsHitOnlyThroughIt() {
+		Arm(BulletPrefab(5));
+		Health enemy = Enemy(2);
+		Make("Hitbox", enemy.gameObject, 4).AddComponent<BoxCollider2D>().gameObject.AddComponent<Hitbox>();
+		Fire();
+		Seconds(0.5f);
+		Assert.Equal(2, enemy.health);
+		Seconds(0.3f);
+		Assert.Equal(1, enemy.health);
+	}
+}
