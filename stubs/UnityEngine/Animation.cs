@@ -16,7 +16,6 @@ namespace UnityEngine {
 	public struct AnimatorStateInfo {
 		public int fullPathHash { get; internal set; }
 		public float normalizedTime { get; internal set; }
-		public bool IsName(string name) => fullPathHash == Animator.StringToHash(name);
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject {
@@ -60,7 +59,6 @@ namespace UnityEngine {
 		public int GetInteger(string name) => (int)Get(name);
 		public void SetInteger(string name, int value) => Set(name, value);
 		public void SetTrigger(string name) => Set(name, 1f);
-		public void ResetTrigger(string name) => Set(name, 0f);
 
 		/// <summary>Leaves the current state and enters another, calling the state behaviours.</summary>
 		public void Play(string stateName) => Play(StringToHash(stateName), 0, 0f);

@@ -100,7 +100,6 @@ namespace UnityEngine {
 		public Vector2 relativeVelocity { get; }
 		public GameObject gameObject => collider.gameObject;
 		readonly ContactPoint2D[] contacts;
-		public int contactCount => contacts.Length;
 		public ContactPoint2D GetContact(int index) => contacts[index];
 
 		internal Collision2D(Collider2D self, Collider2D other, bool exit) {
@@ -137,7 +136,6 @@ namespace UnityEngine {
 			if (ignore) ignored.Add(Key(collider1, collider2));
 			else ignored.Remove(Key(collider1, collider2));
 		}
-		public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2) => ignored.Contains(Key(collider1, collider2));
 
 		/// <summary>The layer collision matrix: every layer collides with every layer until told otherwise.</summary>
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {

@@ -13,7 +13,6 @@ namespace UnityEngine {
 	}
 
 	public class Texture : Object { }
-	public class Texture2D : Texture { }
 	public class RenderTexture : Texture {
 		/// <summary>The material last blitted into this texture.</summary>
 		public Material blitMaterial;
@@ -96,7 +95,6 @@ namespace UnityEngine {
 		public static Camera main => Engine.SceneComponents(typeof(Camera), false).Cast<Camera>()
 			.FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
 
-		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 		public Color backgroundColor { get; set; } = Color.black;
 		public int pixelWidth => Screen.width;

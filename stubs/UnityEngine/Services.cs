@@ -24,9 +24,6 @@ namespace UnityEngine {
 		public static int saveCount { get; private set; }
 		public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
 		public static void SetInt(string key, int value) => values[key] = value;
-		public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-		public static void SetString(string key, string value) => values[key] = value;
-		public static bool HasKey(string key) => values.ContainsKey(key);
 		public static void Save() => saveCount++;
 	}
 
