@@ -29,10 +29,9 @@ public class BoxColliderToCameraSize : MonoBehaviour
 	void SetSize()
 	{
 		currentScreenSize = new Vector2(Camera.main.scaledPixelWidth, Camera.main.scaledPixelHeight);
-		Vector2 cameraEdge = Camera.main.ScreenToWorldPoint(currentScreenSize);
+		Vector2 cameraEdge = Camera.main.ScreenToWorldPoint(currentScreenSize) - Camera.main.transform.position;
 
-		// Doubles the top-right corner's world point, so it matches the view only with the camera
-		// centered at the origin. Example: ortho size 5 at 16:9 gives 17.78 x 10.
+		// Doubles the top-right corner's offset from the camera. Example: ortho size 5 at 16:9 gives 17.78 x 10.
 		boxCollider.size = (cameraEdge * 2) + sizeOffset;
 	}
 }

@@ -37,6 +37,7 @@ public class UI_ImageFade : ActionableBehaviour
         }
         // Read before the possible SetAlpha(0), so the fade-in target keeps the authored alpha.
         defaultAlpha = image.color.a;
+        active = activeOnAwake;
 
         if (!activeOnAwake)
         {

@@ -80,6 +80,7 @@ public class UI_MiniHealth : MonoBehaviour
 
     void RenderHealth(object sender, EventArgs e)
     {
+        StopAllCoroutines();
         renderObject.SetActive(true);
 
         // hide if room doesn't match current room

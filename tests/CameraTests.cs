@@ -82,6 +82,8 @@ public class CameraTests : SceneTest {
 		Frames(1);
 		BoxCollider2D box = fit.GetComponent<BoxCollider2D>();
 		Assert.Equal(new Vector2(18.78f, 11), box.size, (a, b) => (a - b).magnitude < 0.01f);
+		room.camera.transform.position = new Vector3(20, 0, 0);
+		Frames(1);
 		Screen.SetResolution(1080, 1080, false);
 		Frames(1);
 		Assert.Equal(new Vector2(11, 11), box.size, (a, b) => (a - b).magnitude < 0.01f);

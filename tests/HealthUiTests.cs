@@ -92,6 +92,21 @@ public class HealthUiTests : SceneTest {
 		Assert.False(shown.activeSelf);
 	}
 
+	[Fact]
+	public void MiniBarStaysShownWhenHitSoonAfterAFullHeal() {
+		World();
+		Player();
+		Health enemy = Body("Enemy", roomObjects, villains, 4).GetComponent<Health>();
+		UI_MiniHealth bar = Bar(enemy);
+		Frames(1);
+		enemy.Damage(1);
+		enemy.MaxHeal();
+		Seconds(0.5f);
+		enemy.Damage(1);
+		Seconds(0.8f);
+		Assert.Equal((true, 0.75f), (bar.transform.GetChild(0).gameObject.activeSelf, bar.healthBar.fillAmount));
+	}
+
 	static UI_MiniHealth Bar(Health body) {
 		GameObject ui = Make("MiniHealth", body.gameObject);
 		UI_MiniHealth bar = ui.AddComponent<UI_MiniHealth>();

@@ -93,6 +93,18 @@ public class MenuTests : SceneTest {
 	}
 
 	[Fact]
+	public void ImageVisibleOnAwakeFadesOut() {
+		Image image = Make("Fade").AddComponent<Image>();
+		UI_ImageFade fade = image.gameObject.AddComponent<UI_ImageFade>();
+		fade.activeOnAwake = true;
+		Frames(1);
+		Assert.True(image.enabled);
+		fade.SetFade(false);
+		Seconds(1.1f);
+		Assert.Equal((false, 0f), (image.enabled, image.color.a));
+	}
+
+	[Fact]
 	public void F3TogglesTheSavedFPSCounter() {
 		PlayerPrefs.SetInt("FPS_Counter", 1);
 		GameObject hud = Make("HUD");
