@@ -8,7 +8,6 @@ namespace UnityEngine.InputSystem {
 	public class InputAction {
 		public struct CallbackContext {
 			public InputAction action { get; internal set; }
-			public T ReadValue<T>() where T : struct => action.ReadValue<T>();
 		}
 
 		/// <summary>A "2DVector" composite: parts Up, Down, Left and Right, each a button path.</summary>

@@ -9,8 +9,6 @@ namespace UnityEngine {
 		public void SetTexture(string name, Texture value) => values[name] = value;
 		public void SetColor(string name, Color value) => values[name] = value;
 		public void SetFloat(string name, float value) => values[name] = value;
-		public Texture GetTexture(string name) => Get<Texture>(name);
-		public Color GetColor(string name) => Get<Color>(name);
 		public float GetFloat(string name) => Get<float>(name);
 		T Get<T>(string name) => values.TryGetValue(name, out object v) ? (T)v : default;
 	}

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Component, Behaviour, MonoBehaviour and coroutines.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -13,14 +12,11 @@ namespace UnityEngine {
 		public override string name { get => go.name; set => go.name = value; }
 		public string tag { get => go.tag; set => go.tag = value; }
 
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-			go.SendMessage(methodName, value, options);
 
 		/// <summary>Called on a clone after its fields were copied.</summary>
 		internal virtual void OnCloned() { }
@@ -61,7 +57,6 @@ namespace UnityEngine {
 		public void StopCoroutine(IEnumerator routine) {
 			foreach (Coroutine c in coroutines.ToArray()) if (c.routine == routine) c.Stop();
 		}
-		public void StopCoroutine(Coroutine routine) => routine?.Stop();
 		public void StopAllCoroutines() {
 			foreach (Coroutine c in coroutines.ToArray()) c.Stop();
 		}

@@ -4,7 +4,6 @@ using System;
 namespace UnityEngine {
 	public struct Keyframe {
 		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) : this(time, value, 0, 0) { }
 		public Keyframe(float time, float value, float inTangent, float outTangent) {
 			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
 		}
@@ -19,8 +18,6 @@ namespace UnityEngine {
 			float s = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, s, s), new Keyframe(timeEnd, valueEnd, s, s));
 		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-			new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 
 		/// <summary>Cubic Hermite between the keys around time; held flat outside the first and last key.</summary>
 		public float Evaluate(float time) {
@@ -54,8 +51,6 @@ namespace UnityEngine {
 		GradientAlphaKey[] alphas = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
 
 		public GradientColorKey[] colorKeys { get => colors; set { colors = (GradientColorKey[])value.Clone(); Array.Sort(colors, (p, q) => p.time.CompareTo(q.time)); } }
-		public GradientAlphaKey[] alphaKeys { get => alphas; set { alphas = (GradientAlphaKey[])value.Clone(); Array.Sort(alphas, (p, q) => p.time.CompareTo(q.time)); } }
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
 
 		/// <summary>Finds the keys around t (sorted times) and how far t lies between them.</summary>
 		static float Span(int n, Func<int, float> time, float t, out int i) {

@@ -24,7 +24,6 @@ namespace UnityEngine {
 		}
 
 		public Transform transform => transformComponent;
-		public GameObject gameObject => this;
 		public bool activeSelf => activeSelfValue;
 		public bool activeInHierarchy => activeSelfValue && (transformComponent.parent == null || transformComponent.parent.gameObject.activeInHierarchy);
 

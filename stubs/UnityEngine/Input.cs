@@ -5,7 +5,6 @@ using UnityEngine.InputSystem.Controls;
 namespace UnityEngine {
 	public static class Input {
 		public static Vector3 mousePosition => Mouse.current.position.v;
-		public static bool GetKey(KeyCode key) => Key(key).isPressed;
 		/// <summary>True during the frame the key went down.</summary>
 		public static bool GetKeyDown(KeyCode key) => Key(key).wasPressedThisFrame;
 		/// <summary>0 is the left button, 1 the right one.</summary>

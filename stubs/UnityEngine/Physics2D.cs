@@ -82,7 +82,6 @@ namespace UnityEngine {
 		public Vector2 normal { get; internal set; }
 		public float distance { get; internal set; }
 		public Rigidbody2D rigidbody => collider ? collider.attachedRigidbody : null;
-		public Transform transform => collider ? collider.transform : null;
 		public static implicit operator bool(RaycastHit2D hit) => hit.collider;
 	}
 
@@ -98,7 +97,6 @@ namespace UnityEngine {
 		public Rigidbody2D rigidbody { get; }
 		public Rigidbody2D otherRigidbody { get; }
 		public Vector2 relativeVelocity { get; }
-		public GameObject gameObject => collider.gameObject;
 		readonly ContactPoint2D[] contacts;
 		public ContactPoint2D GetContact(int index) => contacts[index];
 

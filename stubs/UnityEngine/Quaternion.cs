@@ -13,16 +13,6 @@ namespace UnityEngine {
 		public static Quaternion Euler(float x, float y, float z) => Axis(y, 0, 1, 0) * Axis(x, 1, 0, 0) * Axis(z, 0, 0, 1);
 		public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
-		public Vector3 eulerAngles { get {
-				float m12 = 2 * (y * z - w * x), ax = Mathf.Asin(Mathf.Clamp(-m12, -1, 1)), ay, az = 0;
-				if (Mathf.Abs(m12) < 0.9999f) {
-					ay = Mathf.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
-					az = Mathf.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z));
-				} else ay = Mathf.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z));
-				return new Vector3(Mathf.Repeat(ax * Mathf.Rad2Deg, 360), Mathf.Repeat(ay * Mathf.Rad2Deg, 360), Mathf.Repeat(az * Mathf.Rad2Deg, 360));
-			}
-		}
-
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

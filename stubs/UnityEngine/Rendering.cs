@@ -49,8 +49,6 @@ namespace UnityEngine {
 		public Color GetColor(string name) => Get<Color>(name);
 		public void SetFloat(string name, float value) => properties[name] = value;
 		public float GetFloat(string name) => Get<float>(name);
-		public void SetTexture(string name, Texture value) => properties[name] = value;
-		public Texture GetTexture(string name) => Get<Texture>(name);
 	}
 
 	public class Renderer : Component {
@@ -70,7 +68,6 @@ namespace UnityEngine {
 	}
 
 	public class SpriteRenderer : Renderer {
-		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 		public bool flipX { get; set; }
 		public bool flipY { get; set; }

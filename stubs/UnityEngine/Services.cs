@@ -69,7 +69,6 @@ namespace UnityEngine {
 		public Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
 	public sealed class ExecuteAlways : Attribute { }
 	public sealed class ExecuteInEditMode : Attribute { }
@@ -125,7 +124,6 @@ namespace UnityEngine.SceneManagement {
 
 namespace UnityEngine.Events {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 
 	[Serializable]
 	public class UnityEvent {
@@ -134,16 +132,6 @@ namespace UnityEngine.Events {
 		public void RemoveListener(UnityAction call) => calls.Remove(call);
 		public void Invoke() {
 			foreach (UnityAction call in calls.ToArray()) call();
-		}
-	}
-
-	[Serializable]
-	public class UnityEvent<T0> {
-		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> call) => calls.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-		public void Invoke(T0 arg0) {
-			foreach (UnityAction<T0> call in calls.ToArray()) call(arg0);
 		}
 	}
 }

@@ -20,7 +20,6 @@ namespace UnityEngine {
 			set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
 		}
 		public Vector3 right => rotation * new Vector3(1f, 0f, 0f);
-		public Vector3 up => rotation * new Vector3(0f, 1f, 0f);
 
 		static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		static float Div(float a, float b) => b == 0f ? 0f : a / b;
