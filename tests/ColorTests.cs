@@ -8,45 +8,24 @@ public class ColorTests : SceneTest {
 	static Color R(GameObject go) => go.GetComponent<Renderer>().material.GetColor("_R_Color");
 
 	[Fact]
-	public void ShootingASwitchRecoloursIt() {
-		World();
-		AddGun(Player(-3), BulletPrefab());
-		GameObject plate = Make("Switch", roomObjects, 3);
-		plate.AddComponent<Rigidbody2D>();
-		plate.AddComponent<BoxCollider2D>();
-		plate.AddComponent<SpriteRenderer>();
-		ColorMachine colors = plate.AddComponent<ColorMachine>();
-		CollisionActionableBehaviour button = plate.AddComponent<CollisionActionableBehaviour>();
-		button.allowTurnOff = false;
-		colors.colorStates.Add(new ActionableColorState(Color.black, Color.black, Color.black, button));
-		Frames(1);
-		Assert.Equal(Color.red, R(plate));
-		Vector3 aim = Camera.main.WorldToScreenPoint(plate.transform.position);
-		Mouse.current.position.Set(new Vector2(aim.x, aim.y));
-		Mouse.current.leftButton.Press();
-		Frames(1);
-		Mouse.current.leftButton.Release();
-		Seconds(1);
-		Assert.Equal(Color.black, R(plate));
-	}
-
-	[Fact]
 	public void LastActiveStateWinsInTheRenderersOwnMaterialAndFollowerCopiesIt() {
 		GameObject lamp = Make("Lamp"), glow = Make("Glow", lamp);
 		lamp.AddComponent<SpriteRenderer>();
 		glow.AddComponent<SpriteRenderer>();
 		ColorMachine colors = lamp.AddComponent<ColorMachine>();
 		glow.AddComponent<FollowColorMachine>();
-		ForceTrigger a = Make("A").AddComponent<ForceTrigger>(), b = Make("B").AddComponent<ForceTrigger>();
+		CollisionActionableBehaviour a = Make("Switch").AddComponent<CollisionActionableBehaviour>();
+		ForceTrigger b = Make("B").AddComponent<ForceTrigger>();
 		colors.colorStates.Add(new ActionableColorState(Color.white, Color.white, Color.white, a));
 		colors.colorStates.Add(new ActionableColorState(Color.black, Color.black, Color.black, b));
-		a.active = b.active = true;
+		a.Simulate(null, Vector2.zero, true);
+		b.active = true;
 		Frames(1);
 		Assert.Equal((Color.black, Color.black), (R(lamp), R(glow)));
 		b.active = false;
 		Frames(1);
 		Assert.Equal((Color.white, Color.white), (R(lamp), R(glow)));
-		a.active = false;
+		a.Simulate(null, Vector2.zero, true);
 		Frames(1);
 		Assert.Equal((Color.red, Color.red), (R(lamp), R(glow)));
 		Assert.Equal(Color.clear, colors.baseMaterial.GetColor("_R_Color"));

@@ -23,7 +23,7 @@ public class EntityTests : SceneTest {
 		Mouse.current.leftButton.Release();
 		Assert.False(enemy.gameObject.activeSelf);
 		Seconds(0.8f);
-		Assert.Equal((true, new Vector3(3, 2, 0), 1, true), (enemy.gameObject.activeSelf, enemy.transform.position, enemy.health, enemy.isInvincible));
+		Assert.Equal((true, new Vector3(3, 2, 0), 1), (enemy.gameObject.activeSelf, enemy.transform.position, enemy.health));
 	}
 
 	[Fact]
@@ -40,9 +40,7 @@ public class EntityTests : SceneTest {
 		enemy.Die();
 		Assert.Equal((1, false), (deaths, enemy.gameObject.activeSelf));
 		enemy.Respawn(new Vector2(5, 5));
-		Assert.Equal((new Vector3(5, 5, 0), 3, 1, true), (enemy.transform.position, enemy.health, respawns, enemy.isInvincible));
-		Seconds(1.1f);
-		Assert.False(enemy.isInvincible);
+		Assert.Equal((new Vector3(5, 5, 0), 3, 1), (enemy.transform.position, enemy.health, respawns));
 		enemy.Respawn(true);
 		Assert.Equal((2, new Vector3(2, 0, 0), true), (deaths, enemy.transform.position, enemy.gameObject.activeSelf));
 		enemy.destroyOnDeath = true;

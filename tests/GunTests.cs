@@ -40,7 +40,7 @@ public class GunTests : CombatTest {
 		Aim(3, 3);
 		Mouse.current.leftButton.Press();
 		Seconds(1.2f);
-		Assert.Equal(3, shots);
+		Assert.Equal((3, 3), (shots, gun.activeBullets.Count));
 		Assert.All(gun.activeBullets, b => Assert.True(new Vector2(1, 1).normalized == b.bulletDirection));
 	}
 

@@ -76,6 +76,7 @@ public class HealthTests : CombatTest {
 		body.isInvincible = false;
 		body.Die();
 		body.Respawn();
+		body.Respawn(true);
 		body.Damage(1);
 		Assert.Equal(3, body.health);
 		Seconds(1.1f);

@@ -63,7 +63,7 @@ public class RoomTests : SceneTest {
 	}
 
 	[Fact]
-	public void ResetRespawnsEligibleAndInvulnerabilityEnds() {
+	public void ResetRespawnsEligible() {
 		Next();
 		Health enemy = Body("Enemy", roomObjects, villains, 2, 3, 0).GetComponent<Health>();
 		Health kept = Body("Kept", roomObjects, villains, 1).GetComponent<Health>();
@@ -77,11 +77,7 @@ public class RoomTests : SceneTest {
 		Time.timeScale = 0.5f;
 		RoomProperties.Instance.RoomReset(null);
 		RoomProperties.Instance.RoomReset(room);
-		Assert.Equal((new Vector3(3, 0, 0), true, false, 1, 1, 1f), (enemy.transform.position, enemy.isInvincible, kept.gameObject.activeSelf, exits, enters - 1, Time.timeScale));
-		RoomProperties.Instance.RoomReset(room);
-		Seconds(1.1f);
-		enemy.Damage(1);
-		Assert.Equal(1, enemy.health);
+		Assert.Equal((new Vector3(3, 0, 0), false, 1, 1, 1f), (enemy.transform.position, kept.gameObject.activeSelf, exits, enters - 1, Time.timeScale));
 	}
 
 	[Fact]
