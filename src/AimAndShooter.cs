@@ -43,6 +43,7 @@ public class AimAndShooter : AIPControllerHolder
 
     private void OnEnable()
     {
+        isCooldown = false;
         // A start delay takes precedence; with prewarm and no delay the first shot can fire
         // immediately.
         if (startDelay > 0)

@@ -77,15 +77,13 @@ public class BulletPossess_ChangeDirection : DirectionalBehaviour {
 		// Input is applied only when a direction is held. Each use restores the bullet to full
 		// health and multiplies its speed, so boosts stack.
 		if (direction != Vector2.zero) {
+			// Exit raises ExitPossession, whose handler applies the change once.
+			if (exit) { possessBody.Exit(); return; }
 			if (directionBurst) { directionBurst.Play(); }
 
 			bullet.bulletDirection = bullet.LockOnDirection(direction, possessBody.teamPlayer);
 			bullet.health.MaxHeal();
 			bullet.speed *= speedModifier;
-
-			if (exit) {
-				possessBody.Exit();
-			}
 		}
 	}
 }

@@ -13,7 +13,7 @@ public class RocketDirector : DirectionalBehaviour {
 	public DuoController controller;
 	private Bullet bullet;
 	private float defaultTurnSpeed;
-	public override Vector2 direction => Steering(controller.GetEitherDirection(false));
+	public override Vector2 direction => currDirection;
 	public PAction actionButton => actionButtonMapped.GetAction(controller);
 	private bool isBoosted;
 	public override bool isActive { get { return direction != Vector2.zero; } }
@@ -29,6 +29,7 @@ public class RocketDirector : DirectionalBehaviour {
     }
 	
 	void Update() {
+		Steering(controller.GetEitherDirection(false));
 		// When the direction is zero the bullet keeps its previous heading.
 		if (direction != Vector2.zero) { bullet.bulletDirection = direction; }
 		if (actionButton.isPressed) {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 
 public class BulletTests : CombatTest {
@@ -69,5 +70,20 @@ public class BulletTests : CombatTest {
 		Assert.Equal(2, enemy.health);
 		Seconds(0.3f);
 		Assert.Equal(1, enemy.health);
+	}
+
+	[Fact]
+	public void BoostOrExitWithADirectionHeldTurnsAndSpeedsTheBulletOnce() {
+		Arm(BulletPrefab(10, possessable: true), 0.1f);
+		foreach (var leave in new[] { Keyboard.current.spaceKey, Keyboard.current.qKey }) {
+			Bullet shot = Fire();
+			Keyboard.current.wKey.Press();
+			leave.Press();
+			Frames(1);
+			Assert.Equal((12.5f, new Vector2(0, 1)), (shot.speed, shot.bulletDirection));
+			Keyboard.current.wKey.Release();
+			leave.Release();
+			Seconds(0.2f);
+		}
 	}
 }

@@ -175,4 +175,37 @@ public class GunTests : CombatTest {
 		RoomProperties.Instance.RoomReset(room);
 		Assert.Equal(90, shooter.angle);
 	}
+
+	[Fact]
+	public void PrewarmedTurretKeepsFiringAfterAResetMidCooldown() {
+		World();
+		Player(-3, 0);
+		AimAndShooter shooter = Turret(BulletPrefab(1), out Gun turretGun);
+		shooter.onRepeat = shooter.prewarm = true;
+		int shots = 0;
+		turretGun.OnShoot.AddListener(() => shots++);
+		Seconds(0.44f);
+		RoomProperties.Instance.RoomReset(room);
+		shots = 0;
+		Seconds(1.2f);
+		Assert.Equal(2, shots);
+	}
+
+	[Fact]
+	public void RocketSteersOneStepAFrameHoweverManyPartsReadIt() {
+		World();
+		Player(4, 5);
+		Bullet prefab = Rocket();
+		prefab.speed = 0;
+		prefab.bulletSprite.gameObject.AddComponent<RotateSpriteToDirectionalBehaviour>().directionalBehaviour = prefab.GetComponent<RocketDirector>();
+		AimAndShooter shooter = Turret(prefab, out Gun turretGun);
+		shooter.onRepeat = shooter.prewarm = true;
+		Seconds(0.2f);
+		Bullet rocket = turretGun.activeBullets[0];
+		float gap = rocket.bulletDirection.ToDeg() - 90;
+		Frames(1);
+		float angle = rocket.bulletDirection.ToDeg();
+		Assert.Equal(gap * 0.9f, angle - 90, 3);
+		Assert.Equal(angle, rocket.bulletSprite.transform.rotation.eulerAngles.z, 3);
+	}
 }
