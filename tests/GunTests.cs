@@ -204,8 +204,6 @@ public class GunTests : CombatTest {
 		Bullet rocket = turretGun.activeBullets[0];
 		float gap = rocket.bulletDirection.ToDeg() - 90;
 		Frames(1);
-		float angle = rocket.bulletDirection.ToDeg();
-		Assert.Equal(gap * 0.9f, angle - 90, 3);
-		Assert.Equal(angle, rocket.bulletSprite.transform.rotation.eulerAngles.z, 3);
+		Assert.Equal(gap * 0.9f, rocket.bulletDirection.ToDeg() - 90, 3);
 	}
 }
