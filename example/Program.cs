@@ -103,7 +103,7 @@ static class Program {
 		return gun;
 	}
 
-	/// <summary>A bullet as the game's prefab holds it: body, health, ground collider and sprite.</summary>
+	/// <summary>A bullet as the game's prefab holds it: kinematic body, health, ground collider and sprite.</summary>
 	static Bullet BulletPrefab() {
 		GameObject spark = new GameObject("Spark");
 		spark.AddComponent<ParticleSystem>().duration = 0.2f;
@@ -111,7 +111,7 @@ static class Program {
 		Engine.MakePrefab(spark);
 
 		GameObject shot = new GameObject("Bullet");
-		shot.AddComponent<Rigidbody2D>();
+		shot.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 		Bullet bullet = shot.AddComponent<Bullet>();
 		bullet.speed = 10;
 		bullet.lifespan = 3;

@@ -6,7 +6,8 @@ using UnityEngine;
 /// </summary>
 public abstract class SingletonBehaviour<T> : MonoBehaviour where T : MonoBehaviour {
 	/// <summary>
-	/// Set by Awake; looked up in the scene when asked before it, or once the instance is destroyed.
+	/// Set by the first Awake while no live instance holds it (a later copy, such as one a reloaded scene
+	/// brings, leaves it); looked up in the scene when asked before it, or once the instance is destroyed.
 	/// </summary>
 	public static T Instance {
 		get {
@@ -17,6 +18,6 @@ public abstract class SingletonBehaviour<T> : MonoBehaviour where T : MonoBehavi
 	static T _instance;
 
 	protected void Awake() {
-		_instance = this as T;
+		if (!_instance) { _instance = this as T; }
 	}
 }

@@ -70,4 +70,22 @@ public class BulletTests : CombatTest {
 		Seconds(0.3f);
 		Assert.Equal(1, enemy.health);
 	}
+
+	[Fact]
+	public void BulletBouncesOffOneWallAndThenOffAnother() {
+		// Casts leave the surface they start on, as with the game's physics settings.
+		Physics2D.queriesStartInColliders = false;
+		Bullet prefab = BulletPrefab(5);
+		prefab.GetComponent<Health>().maxHealth = 3;
+		Arm(prefab);
+		foreach ((float x, float y, Vector2 size) in new[] { (3f, 0f, new Vector2(1, 10)), (0f, 5f, new Vector2(10, 1)) }) {
+			GameObject wall = Make("Wall", null, x, y);
+			wall.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
+			wall.AddComponent<BoxCollider2D>().size = size;
+		}
+		Bullet shot = Fire(3, 3);
+		Seconds(1.5f);
+		Assert.Equal(1, shot.health.health);
+		Assert.True(new Vector2(-1, -1).normalized == shot.bulletDirection);
+	}
 }

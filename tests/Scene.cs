@@ -116,7 +116,7 @@ public abstract class SceneTest {
 	}
 
 	/// <summary>
-	/// A bullet prefab as the game builds it: body, health, a ground collider on layer 8 (which
+	/// A bullet prefab as the game builds it: kinematic body, health, a ground collider on layer 8 (which
 	/// does not collide with itself, as bullets don't) and a sprite. With possessable it carries
 	/// the possession parts, steered by Boost (SubAction).
 	/// </summary>
@@ -127,7 +127,7 @@ public abstract class SceneTest {
 		Engine.MakePrefab(spark);
 
 		GameObject shot = Make("Bullet");
-		shot.AddComponent<Rigidbody2D>();
+		shot.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 		shot.AddComponent<Health>().destroyOnDeath = true;
 		if (possessable) {
 			shot.AddComponent<DuoController>();

@@ -24,7 +24,26 @@ public class SceneLoadTests : SceneTest {
 		Assert.InRange(effect.cutoff.value, 0.3f, 0.7f);
 		Seconds(3);
 		Assert.Equal((1f, 0f, "LV", false, true), (Time.timeScale, effect.cutoff.value, built, (bool)old, (bool)services));
-		Assert.Equal(("Main", "Level"), (signal.lastScene, SceneManager.GetActiveScene().name));
+		Assert.Equal(("", "Level"), (signal.lastScene, SceneManager.GetActiveScene().name));
+	}
+
+	[Fact]
+	public void ReloadingATitleThatHoldsItsOwnCopyOfTheServicesEndsRevealed() {
+		Transition effect = ScriptableObject.CreateInstance<Transition>();
+		Engine.AddScene("Loading", () => { });
+		Engine.AddScene("Title", () => {
+			GameObject services = Make("Services");
+			services.AddComponent<SceneIndependent>();
+			services.AddComponent<SceneSignal>().loadingScreen.value = "Loading";
+			services.AddComponent<LoadManager>();
+			services.AddComponent<TimeScaler>();
+			services.AddComponent<TransitionController>().transition = effect;
+		});
+		SceneManager.LoadSceneAsync("Title");
+		Frames(1);
+		SceneSignal.Instance.ReloadScene();
+		Seconds(4);
+		Assert.Equal(("Title", 1f, 0f), (SceneManager.GetActiveScene().name, Time.timeScale, effect.cutoff.value));
 	}
 
 	[Fact]

@@ -11,14 +11,11 @@ public class SwitchTests : SceneTest {
 	}
 
 	[Fact]
-	public void ShotSwitchOpensDoorForGood() {
+	public void ShotToggleSwitchOpensDoorAndShotAgainClosesIt() {
 		World();
-		Bullet shot = BulletPrefab();
-		// Only the shot's cast flips the switch, as for a kinematic bullet.
-		shot.groundLevel.GetComponent<Collider2D>().isTrigger = true;
-		AddGun(Player(-3, 0), shot);
+		AddGun(Player(-3, 0), BulletPrefab());
 		GameObject button = Make("Switch", roomObjects, 3, 0);
-		button.AddComponent<Rigidbody2D>();
+		button.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
 		button.AddComponent<BoxCollider2D>();
 		CollisionActionableBehaviour hit = button.AddComponent<CollisionActionableBehaviour>();
 		Door door = Add<Door>("Door", 0, 3);
@@ -26,11 +23,13 @@ public class SwitchTests : SceneTest {
 		signal.listener.actionables.Add(hit);
 		signal.duringSignal.AddListener(door.AddSignal);
 		Frames(1);
-		EntityTests.FireAt(button.transform.position);
-		Frames(5);
-		Mouse.current.leftButton.Release();
-		Seconds(1);
-		Assert.Equal((true, false), (door.open, door.collider.enabled));
+		for (int shot = 0; shot < 2; shot++) {
+			EntityTests.FireAt(button.transform.position);
+			Frames(5);
+			Mouse.current.leftButton.Release();
+			Seconds(1);
+			Assert.Equal((shot == 0, shot == 0, shot == 1), (hit.isActive, door.open, door.collider.enabled));
+		}
 	}
 
 	[Fact]

@@ -92,6 +92,12 @@ namespace UnityEngine {
 		/// <summary>Registers a scene: SceneManager.LoadSceneAsync(name) runs build to create its objects.</summary>
 		public static void AddScene(string name, Action build) => scenes[name] = build;
 
+		/// <summary>Runs a scene's build; what it adds wakes after it, in the order added, as a Unity scene's objects do.</summary>
+		internal static void Build(Action build) {
+			inFrame = false;
+			try { build(); } finally { inFrame = true; }
+		}
+
 		// ---- lifecycle ----
 
 		static void Each(Action<Component> action, bool startFirst) {

@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine's 2D physics: bodies move by their velocity, colliders are world AABBs,
-// overlaps raise the trigger and collision messages. No collision response.
+// overlaps raise the trigger messages, and the collision ones where a body is dynamic. No collision response.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum ForceMode2D { Force, Impulse }
+	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
 	public struct LayerMask {
 		public int value;
@@ -15,6 +16,7 @@ namespace UnityEngine {
 	public class Rigidbody2D : Component {
 		public Vector2 velocity;
 		public float mass = 1;
+		public RigidbodyType2D bodyType;
 		Vector2 force;
 
 		public Vector2 position {
@@ -51,12 +53,15 @@ namespace UnityEngine {
 
 		public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
 
-		/// <summary>Sweeps these bounds; fills results nearest first and returns how many.</summary>
+		/// <summary>
+		/// Sweeps these bounds; fills results nearest first and returns how many. A start inside hits at
+		/// distance 0 unless queriesStartInColliders is off.
+		/// </summary>
 		public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = Mathf.Infinity) {
 			Bounds b = bounds;
 			Rigidbody2D body = attachedRigidbody;
 			List<RaycastHit2D> hits = Physics2D.Sweep(b.center, b.extents, direction, distance,
-				c => c != this && (!body || c.attachedRigidbody != body) && contactFilter.Accepts(c));
+				c => c != this && (!body || c.attachedRigidbody != body) && contactFilter.Accepts(c)).FindAll(h => Physics2D.queriesStartInColliders || h.distance > 0);
 			int n = Math.Min(hits.Count, results.Length);
 			hits.CopyTo(0, results, 0, n);
 			return n;
@@ -184,7 +189,10 @@ namespace UnityEngine {
 			return true;
 		}
 
-		/// <summary>One fixed step: moves the bodies, then sends enter, stay and exit messages for overlapping bounds.</summary>
+		/// <summary>
+		/// One fixed step: moves the bodies, then sends enter, stay and exit messages for overlapping bounds;
+		/// two colliders of which neither has a dynamic body exchange trigger messages only.
+		/// </summary>
 		public static bool Simulate(float step) {
 			foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>()) body.Step(step);
 
@@ -200,6 +208,7 @@ namespace UnityEngine {
 					Bounds bb = b.bounds;
 					(int, int) k = Key(a, b);
 					if (ra == b.attachedRigidbody || ignored.Contains(k) || (layerMasks[a.gameObject.layer] & 1 << b.gameObject.layer) == 0
+						|| !a.isTrigger && !b.isTrigger && !Dynamic(ra) && !Dynamic(b.attachedRigidbody)
 						|| ba.min.x >= bb.max.x || bb.min.x >= ba.max.x || ba.min.y >= bb.max.y || bb.min.y >= ba.max.y) continue;
 					now[k] = touching.TryGetValue(k, out var old) ? old : (a, b, a.isTrigger || b.isTrigger);
 				}
@@ -214,6 +223,8 @@ namespace UnityEngine {
 				else if (p.Value.trigger) Both(p.Value, "OnTriggerStay2D", false);
 			return true;
 		}
+
+		static bool Dynamic(Rigidbody2D body) => body && body.bodyType == RigidbodyType2D.Dynamic;
 
 		static void Both((Collider2D a, Collider2D b, bool trigger) pair, string message, bool exit) {
 			Send(pair.a, pair.b, message, pair.trigger, exit);

@@ -98,8 +98,14 @@ namespace UnityEngine.SceneManagement {
 		static string active;
 		static readonly List<AsyncOperation> loading = new List<AsyncOperation>();
 
+		/// <summary>The scene last loaded; named "" (an untitled scene) until the host loads one.</summary>
 		public static Scene GetActiveScene() => new Scene { name = active };
+		/// <summary>A name no host registered logs an error and loads nothing, as a scene missing from Unity's build settings.</summary>
 		public static AsyncOperation LoadSceneAsync(string sceneName) {
+			if (!Engine.scenes.ContainsKey(sceneName)) {
+				Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings.");
+				return null;
+			}
 			var op = new AsyncOperation { scene = sceneName };
 			loading.Add(op);
 			return op;
@@ -112,12 +118,12 @@ namespace UnityEngine.SceneManagement {
 			loading.Remove(op);
 			Engine.UnloadScene(false);
 			active = op.scene;
-			if (Engine.scenes.TryGetValue(op.scene, out Action build)) build();
+			Engine.Build(Engine.scenes[op.scene]);
 			op.isDone = true;
 		}
 
 		internal static void Reset() {
-			active = "Main";
+			active = "";
 			loading.Clear();
 		}
 	}
