@@ -38,7 +38,7 @@ namespace UnityEngine {
 		public Component AddComponent(Type type) {
 			if (type == typeof(RectTransform)) return Engine.ToRectTransform(this);
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				foreach (Type needed in new[] { req.m_Type0, req.m_Type1 })
 					if (needed != null && !needed.IsAbstract && GetComponent(needed) == null) AddComponent(needed);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
