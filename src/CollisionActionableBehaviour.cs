@@ -113,9 +113,8 @@ public class CollisionActionableBehaviour : ActionableBehaviour
     {
         if (currentColliders.Contains(collider))
         {
-            // For a non-toggle switch, any recorded collider leaving turns it off, even if another
-            // recorded collider is still touching.
-            if (!isToggle)
+            // A non-toggle switch turns off when its last recorded collider leaves.
+            if (!isToggle && currentColliders.Count == 1)
             {
                 _isActive = false;
             }

@@ -36,6 +36,10 @@ public class Entity : MonoBehaviour
 		// Every enable snaps to spawnPoint. Respawn then moves again to its own position.
 		Extensible.GoTo(transform, spawnPoint, true);
 
+		// OnDisable unwired the room's events and RoomSetup rewires only on a room change, so
+		// they are wired here once (unwired first, in case RoomSetup ran while disabled).
+		SetRoomEvents(room, false);
+		SetRoomEvents(room, true);
 		RoomSetup();
 	}
 	protected void OnDisable()

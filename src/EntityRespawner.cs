@@ -27,9 +27,7 @@ public class EntityRespawner : MonoBehaviour
 	}
 	void GenerateIsRespawningList()
 	{
-		// Rebuilt only when counts differ. Rebuilding clears every flag.
-		if (isRespawning.Count == entities.Count) return;
-
+		// Rebuilding clears every flag, as deactivation stopped any pending respawn.
 		isRespawning.Clear();
 		foreach (Entity entity in entities)
 		{
@@ -73,6 +71,6 @@ public class EntityRespawner : MonoBehaviour
 				spawnedRB.AddForce(addForceToSpawnedObject, ForceMode2D.Impulse);
 		}
 
-		isRespawning[index] = false;
+		isRespawning[entities.IndexOf(entity)] = false;
 	}
 }

@@ -70,4 +70,27 @@ public class EntityTests : SceneTest {
 		Assert.InRange(Vector2.Distance(bodies[0].transform.position, new Vector2(4, 0)), 0.01f, 2);
 		Assert.Equal(new Vector2(0, 3), bodies[0].GetComponent<Rigidbody2D>().velocity);
 	}
+
+	[Fact]
+	public void RespawnerRevivesAfterRemovalOrHiding() {
+		GameObject folder = Make("Folder");
+		Entity moth = Body("Moth", null, null, 1).GetComponent<Health>(), bat = Body("Bat", null, null, 1).GetComponent<Health>();
+		moth.destroyOnDeath = true;
+		EntityRespawner respawner = Make("Respawner", folder, 4, 0).AddComponent<EntityRespawner>();
+		respawner.entities.AddRange(new[] { moth, bat });
+		respawner.cooldownTime = 0.5f;
+		Frames(1);
+		bat.Die();
+		moth.Die();
+		Seconds(0.6f);
+		bat.Die();
+		Seconds(0.6f);
+		Assert.True(bat.gameObject.activeSelf);
+		bat.Die();
+		Seconds(0.2f);
+		folder.SetActive(false);
+		folder.SetActive(true);
+		Seconds(0.6f);
+		Assert.True(bat.gameObject.activeSelf);
+	}
 }

@@ -184,4 +184,16 @@ public class RoomTests : SceneTest {
 		traveller.GetComponent<RoomTraveller>().GoToSpawn();
 		Assert.Equal((next, new Vector3(20, 0, 0), new Vector3(4, 4, 3)), (RoomManager.startingRoom, debugger.transform.position, traveller.transform.position));
 	}
+
+	[Fact]
+	public void CrateHearsCompletionAfterReset() {
+		RoomManager next = Next();
+		Health crate = Body("Crate", roomObjects, villains, 1, 2, 0).GetComponent<Health>();
+		Frames(1);
+		RoomProperties.Instance.RoomReset(room);
+		room.MarkForCompletion(true);
+		crate.transform.position = new Vector3(5, 0, 0);
+		Enter(next);
+		Assert.Equal((true, new Vector2(5, 0)), (room.roomComplete, crate.spawnPoint));
+	}
 }

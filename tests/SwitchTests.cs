@@ -159,4 +159,18 @@ public class SwitchTests : SceneTest {
 			Assert.Equal(pass == 1, lever.isActive);
 		}
 	}
+
+	[Fact]
+	public void PlateStaysOnUntilLastBodyLeaves() {
+		CollisionActionableBehaviour plate = Add<CollisionActionableBehaviour>("Plate");
+		plate.isToggle = false;
+		// Bodies pass through, so the player walks over the plate while the box rests on it.
+		Rigidbody2D box = Add<Rigidbody2D>("Box"), player = Add<Rigidbody2D>("Player", -2);
+		player.velocity = 5 * Vector2.right;
+		Seconds(0.7f);
+		Assert.True(plate.isActive);
+		box.velocity = 5 * Vector2.left;
+		Seconds(0.3f);
+		Assert.False(plate.isActive);
+	}
 }
