@@ -53,15 +53,12 @@ namespace UnityEngine {
 
 		public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
 
-		/// <summary>
-		/// Sweeps these bounds; fills results nearest first and returns how many. A start inside hits at
-		/// distance 0 unless queriesStartInColliders is off.
-		/// </summary>
+		/// <summary>Sweeps these bounds; fills results nearest first and returns how many.</summary>
 		public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = Mathf.Infinity) {
 			Bounds b = bounds;
 			Rigidbody2D body = attachedRigidbody;
 			List<RaycastHit2D> hits = Physics2D.Sweep(b.center, b.extents, direction, distance,
-				c => c != this && (!body || c.attachedRigidbody != body) && contactFilter.Accepts(c)).FindAll(h => Physics2D.queriesStartInColliders || h.distance > 0);
+				c => c != this && (!body || c.attachedRigidbody != body) && contactFilter.Accepts(c));
 			int n = Math.Min(hits.Count, results.Length);
 			hits.CopyTo(0, results, 0, n);
 			return n;
@@ -151,12 +148,15 @@ namespace UnityEngine {
 			RaycastHit2D[] hits = CircleCastAll(origin, radius, direction, distance, layerMask);
 			return hits.Length > 0 ? hits[0] : default;
 		}
-		/// <summary>A circle swept against collider bounds grown by the radius; a start inside hits at distance 0 unless queriesStartInColliders is off.</summary>
+		/// <summary>A circle swept against collider bounds grown by the radius.</summary>
 		public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = Mathf.Infinity, int layerMask = -1) =>
 			Sweep(origin, new Vector2(radius, radius), direction, distance,
-				c => (layerMask & 1 << c.gameObject.layer) != 0 && (queriesHitTriggers || !c.isTrigger)).FindAll(h => queriesStartInColliders || h.distance > 0).ToArray();
+				c => (layerMask & 1 << c.gameObject.layer) != 0 && (queriesHitTriggers || !c.isTrigger)).ToArray();
 
-		/// <summary>Slab test of a box of half size `half` moving from origin against each accepted collider's bounds.</summary>
+		/// <summary>
+		/// Slab test of a box of half size `half` moving from origin against each accepted collider's bounds;
+		/// a start inside hits at distance 0 unless queriesStartInColliders is off.
+		/// </summary>
 		internal static List<RaycastHit2D> Sweep(Vector2 origin, Vector2 half, Vector2 direction, float distance, Func<Collider2D, bool> accept) {
 			Vector2 d = direction.normalized;
 			List<RaycastHit2D> hits = new List<RaycastHit2D>();
@@ -167,7 +167,7 @@ namespace UnityEngine {
 				Vector2 n = -d;
 				if (!Slab(origin.x, d.x, b.min.x - half.x, b.max.x + half.x, new Vector2(-Mathf.Sign(d.x), 0), ref t0, ref t1, ref n)
 					|| !Slab(origin.y, d.y, b.min.y - half.y, b.max.y + half.y, new Vector2(0, -Mathf.Sign(d.y)), ref t0, ref t1, ref n)
-					|| t0 > t1) continue;
+					|| t0 > t1 || t0 == 0 && !queriesStartInColliders) continue;
 				Vector2 p = origin + d * t0;
 				hits.Add(new RaycastHit2D {
 					collider = c, distance = t0, normal = n,
