@@ -35,6 +35,6 @@ public class Explosion : AutoDestructParticleSystem
 	void ApplyForce(Rigidbody2D rb)
 	{
 		Vector2 dir = Extensible.DirectionTowards(transform.position, rb.position);
-		rb.AddRelativeForce(dir * force, ForceMode2D.Impulse);
+		rb.AddForce(dir * force, ForceMode2D.Impulse);
 	}
 }

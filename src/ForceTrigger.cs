@@ -17,7 +17,7 @@ public class ForceTrigger : ActionableBehaviour
     {
         if(active)
         {
-            collision.attachedRigidbody.AddRelativeForce(transform.right * speed);
+            collision.attachedRigidbody.AddForce(transform.right * speed);
         }
     }
 

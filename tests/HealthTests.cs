@@ -134,6 +134,7 @@ public class HealthTests : CombatTest {
 	public void ExplosionShakesDamagesOnceOnEntryAndPushesWhileOverlapping() {
 		CameraShake shake = Make("Shake").AddComponent<CameraShake>();
 		Health body = Life(10, 0.5f);
+		body.transform.rotation = Quaternion.Euler(0, 0, 90);
 		Object.Instantiate(Blast(4), Vector3.zero, Quaternion.identity).GetComponent<Explosion>().force = 1;
 		Frames(3);
 		Assert.Equal(7, body.health);

@@ -82,12 +82,13 @@ public class SwitchTests : SceneTest {
 		wind.GetComponent<Collider2D>().isTrigger = true;
 		wind.transform.localScale = new Vector3(10, 10, 1);
 		Rigidbody2D crate = Add<Rigidbody2D>("Crate");
+		crate.transform.rotation = Quaternion.Euler(0, 0, 90);
 		Frames(3);
 		Assert.Equal(Vector2.zero, crate.velocity);
 		wind.active = true;
 		Frames(2);
 		Vector2 pushed = crate.velocity;
-		Assert.True(pushed.x > 0);
+		Assert.True(pushed.x > 0 && pushed.y == 0);
 		wind.Reverse();
 		Frames(3);
 		Assert.True(crate.velocity.x < pushed.x);

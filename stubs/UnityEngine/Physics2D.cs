@@ -28,8 +28,6 @@ namespace UnityEngine {
 			if (mode == ForceMode2D.Impulse) velocity += force / mass;
 			else this.force += force;
 		}
-		public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) =>
-			AddForce(transform.rotation * relativeForce, mode);
 
 		internal void Step(float dt) {
 			velocity += force / mass * dt;
