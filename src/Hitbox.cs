@@ -16,8 +16,10 @@ public class Hitbox : MonoBehaviour
 
     public void InvulnerabilityPeriod(float iTime)
     {
-        // A new hit restarts the timer, so an older coroutine cannot re-enable the collider early.
+        // A new hit restarts the timer, so an older coroutine cannot re-enable the collider early;
+        // the collider is enabled again first, so a zero time ends the earlier period.
         StopAllCoroutines();
+        collider.enabled = true;
         StartCoroutine(InvulnerabilityCoroutine(iTime));
     }
 
@@ -30,7 +32,7 @@ public class Hitbox : MonoBehaviour
 
     IEnumerator InvulnerabilityCoroutine(float t)
     {
-        // Zero or negative times leave the collider untouched.
+        // Zero or negative times start no new period.
         if (t > 0f)
         {
             collider.enabled = false;

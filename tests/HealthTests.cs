@@ -154,6 +154,7 @@ public class HealthTests : CombatTest {
 		Assert.False(box.enabled);
 		Seconds(0.4f);
 		Assert.True(box.enabled);
+		hitbox.InvulnerabilityPeriod();
 		hitbox.InvulnerabilityPeriod(0);
 		Assert.True(box.enabled);
 	}
