@@ -38,17 +38,17 @@ public class CollisionDamager : MonoBehaviour
 
 
     /// <summary>
-    /// Throws if the other collider has no attached Rigidbody2D.
+    /// A collider with no attached Rigidbody2D, such as static level geometry, is not hit.
     /// </summary>
     void OnTriggerEnter2D(Collider2D collision)
     {
-        if (onTrigger)
+        if (onTrigger && collision.attachedRigidbody)
             DamageObject(collision.attachedRigidbody.gameObject);
     }
 
     void OnCollisionEnter2D(Collision2D collision)
     {
-        if (!onTrigger)
+        if (!onTrigger && collision.collider.attachedRigidbody)
             DamageObject(collision.collider.attachedRigidbody.gameObject);
 
     }

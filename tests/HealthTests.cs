@@ -118,6 +118,7 @@ public class HealthTests : CombatTest {
 		trap.GetComponent<BoxCollider2D>().isTrigger = true;
 		trap.gameObject.AddComponent<CollisionDamager>();
 		Health victim = Life(5, 10.5f);
+		Make("Wall", null, 0, 0.6f).AddComponent<BoxCollider2D>();
 		Frames(1);
 		Assert.Equal(8, left.health + right.health);
 		Assert.Equal(2, spike.health);
