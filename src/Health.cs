@@ -152,8 +152,9 @@ public class Health : Entity {
 			} else {
 				//Optional hitstun animation, coroutine that takes l far in the hitstun the character is
 				if (hasHitstun) {
-					// The coroutine is started by name, so each new hit starts another timer
-					// without stopping the one already running.
+					// The coroutine is started by name, so a new hit stops the timer already
+					// running and starts its own.
+					StopCoroutine("HitstunTimer");
 					StartCoroutine("HitstunTimer", defaultHitstunTime);
 				}
 			}

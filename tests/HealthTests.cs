@@ -84,9 +84,12 @@ public class HealthTests : CombatTest {
 		Assert.True(body.inHitstun);
 		Seconds(0.2f);
 		Assert.True(body.inHitstun);
+		body.Damage(1);
+		Seconds(0.2f);
+		Assert.True(body.inHitstun);
 		Seconds(0.2f);
 		Assert.False(body.inHitstun);
-		Assert.Equal(2, body.health);
+		Assert.Equal(1, body.health);
 	}
 
 	[Fact]

@@ -51,11 +51,18 @@ namespace UnityEngine {
 			Engine.Advance(c);
 			return c;
 		}
-		public Coroutine StartCoroutine(string methodName, object value = null) =>
-			StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1)
+		public Coroutine StartCoroutine(string methodName, object value = null) {
+			Coroutine c = StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1)
 				.Invoke(this, value == null ? null : new[] { value }));
+			if (c != null) c.methodName = methodName;
+			return c;
+		}
 		public void StopCoroutine(IEnumerator routine) {
 			foreach (Coroutine c in coroutines.ToArray()) if (c.routine == routine) c.Stop();
+		}
+		/// <summary>Stops the coroutines started by this name.</summary>
+		public void StopCoroutine(string methodName) {
+			foreach (Coroutine c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop();
 		}
 		public void StopAllCoroutines() {
 			foreach (Coroutine c in coroutines.ToArray()) c.Stop();
@@ -83,6 +90,7 @@ namespace UnityEngine {
 		internal int passAtYield;
 		internal float resumeAt;
 		internal bool done;
+		internal string methodName;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
 			this.owner = owner;
