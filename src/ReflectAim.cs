@@ -121,7 +121,7 @@ public class ReflectAim : MonoBehaviour
 
         if (hit)
         {
-            Entity e = hit.rigidbody.GetComponentInChildren<Entity>();
+            Entity e = hit.rigidbody ? hit.rigidbody.GetComponentInChildren<Entity>() : null;
 
             // An Entity ends the path instead of counting as a bounce surface.
             if (e)
@@ -130,7 +130,7 @@ public class ReflectAim : MonoBehaviour
             }
             else
             {
-                obj = new PointProperties(true, hit.point, hit.normal);
+                obj = new PointProperties(true, hit.centroid, hit.normal);
             }
         }
         else

@@ -30,12 +30,11 @@ public class AimTests : SceneTest {
 		// Casts leave the surface they start on, as with the game's physics settings.
 		Physics2D.queriesStartInColliders = false;
 		GameObject wall = Make("Wall", null, 0, 3.5f);
-		wall.AddComponent<Rigidbody2D>();
 		wall.AddComponent<BoxCollider2D>().size = new Vector2(20, 1);
 		LineRenderer line = Fire(new Vector2(0, 2), 2);
 		Body("Enemy", roomObjects, villains, 3, 4, 0);
 		Frames(1);
-		Assert.Equal(new[] { new Vector2(0.85f, 3), new Vector2(3.5f, 0.5f) }, Points(line).Skip(1), (a, b) => (a - b).magnitude < 0.01f);
+		Assert.Equal(new[] { new Vector2(0.85f, 2.85f), new Vector2(3.5f, 0.35f) }, Points(line).Skip(1), (a, b) => (a - b).magnitude < 0.01f);
 	}
 
 	[Fact]

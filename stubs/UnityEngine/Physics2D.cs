@@ -79,6 +79,8 @@ namespace UnityEngine {
 	public struct RaycastHit2D {
 		public Collider2D collider { get; internal set; }
 		public Vector2 point { get; internal set; }
+		/// <summary>Where the cast shape's centre is at the hit.</summary>
+		public Vector2 centroid { get; internal set; }
 		public Vector2 normal { get; internal set; }
 		public float distance { get; internal set; }
 		public Rigidbody2D rigidbody => collider ? collider.attachedRigidbody : null;
@@ -168,7 +170,7 @@ namespace UnityEngine {
 					|| t0 > t1 || t0 == 0 && !queriesStartInColliders) continue;
 				Vector2 p = origin + d * t0;
 				hits.Add(new RaycastHit2D {
-					collider = c, distance = t0, normal = n,
+					collider = c, distance = t0, normal = n, centroid = p,
 					point = new Vector2(Mathf.Clamp(p.x, b.min.x, b.max.x), Mathf.Clamp(p.y, b.min.y, b.max.y))
 				});
 			}
