@@ -217,7 +217,7 @@ public class Bullet : DirectionalBehaviour {
 			if (hit && HitBoxCheck(hit.collider)) {
 				// While still inside the safety distance, hits on the gun's own body are skipped
 				// so the shot cannot strike its shooter.
-				if (!avoidCreator || hit.rigidbody.gameObject != gunInstanciator.gameObject) {
+				if (!avoidCreator || !hit.rigidbody || hit.rigidbody.gameObject != gunInstanciator.gameObject) {
 					BulletHit(hit.collider, hit.normal);
 				}
 			}
@@ -287,11 +287,11 @@ public class Bullet : DirectionalBehaviour {
 		// After a hit, further hits are ignored until the next physics step, so one contact
 		// reported by both the cast and the collision callback deals damage only once.
 		if (!canHit) { return; }
-		CollisionActionableBehaviour behaviour = col.attachedRigidbody.GetComponentInChildren<CollisionActionableBehaviour>();
+		CollisionActionableBehaviour behaviour = col.attachedRigidbody ? col.attachedRigidbody.GetComponentInChildren<CollisionActionableBehaviour>() : null;
 		if (behaviour != null) { behaviour.Simulate(bulletCollider, rb.velocity); }
 
 		//Projectile damage check
-		Entity otherEntity = col.attachedRigidbody.GetComponent<Entity>();
+		Entity otherEntity = col.attachedRigidbody ? col.attachedRigidbody.GetComponent<Entity>() : null;
 		//Causes damage to entity if has health component
 		if (otherEntity is Entity entity) {
 			if (entity.ignoreProjectileCollision) { return; }
@@ -327,7 +327,7 @@ public class Bullet : DirectionalBehaviour {
 	}
 
 	bool HitBoxCheck(Collider2D col) {
-		Hitbox hurtBox = col.attachedRigidbody.GetComponentInChildren<Hitbox>();
+		Hitbox hurtBox = col.attachedRigidbody ? col.attachedRigidbody.GetComponentInChildren<Hitbox>() : null;
 		// A body with a dedicated hitbox is only hit through that collider. Its other colliders
 		// stop colliding with this bullet for good.
 		if (hurtBox && col != hurtBox.collider) {

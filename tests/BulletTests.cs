@@ -96,7 +96,6 @@ public class BulletTests : CombatTest {
 		Arm(prefab);
 		foreach ((float x, float y, Vector2 size) in new[] { (3f, 0f, new Vector2(1, 10)), (0f, 5f, new Vector2(10, 1)) }) {
 			GameObject wall = Make("Wall", null, x, y);
-			wall.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
 			wall.AddComponent<BoxCollider2D>().size = size;
 		}
 		Bullet shot = Fire(3, 3);
