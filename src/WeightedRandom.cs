@@ -55,8 +55,8 @@ public abstract class WeightedRandom<T, G> where G : WeightedItem<T>
         {
             if (r < items[i].cumulativeWeight)
             {
-                // prevent identical items
-                if(avoidPrevious && previousIndex == i)
+                // prevent identical items, unless no other item has weight
+                if(avoidPrevious && previousIndex == i && items[i].weight < totalWeight)
                 {
                     return RollLoop(count);
                 }
@@ -146,8 +146,8 @@ public abstract class WeightedRandomScriptable<T, G> : ScriptableObject where G 
         {
             if (r < items[i].cumulativeWeight)
             {
-                // prevent identical items
-                if (avoidPrevious && previousIndex == i)
+                // prevent identical items, unless no other item has weight
+                if (avoidPrevious && previousIndex == i && items[i].weight < totalWeight)
                 {
                     return RollLoop(count);
                 }

@@ -27,6 +27,9 @@ public class MiscTests : SceneTest {
 		int hearts = 0;
 		for (int i = 0; i < 400; i++) if (table.Roll() == heart) hearts++;
 		Assert.InRange(hearts, 270, 330);
+		table.avoidPrevious = true;
+		table.items[1].weight = 0;
+		Assert.Equal(new[] { heart, heart }, new[] { table.Roll(), table.Roll() });
 		Frames(1);
 		Powerup drop = Object.Instantiate((Powerup)table);
 		int collected = 0;
@@ -47,7 +50,6 @@ public class MiscTests : SceneTest {
 		string mixed = Rolls();
 		Assert.DoesNotContain("aa", mixed);
 		Assert.DoesNotContain("bb", mixed);
-		words.avoidPrevious = false;
 		words.items[0].weight = 0;
 		Assert.Equal(new string('b', 20), Rolls());
 	}
