@@ -135,7 +135,7 @@ public class DuoController : MonoBehaviour {
         // Walks backwards so removing an entry does not skip the next one.
         for (int i = holders.Count - 1; i >= 0; i--) {
 			MonoBehaviour holder = holders[i];
-			if (!holder.isActiveAndEnabled || !holder.gameObject.activeSelf) {
+			if (!holder || !holder.isActiveAndEnabled || !holder.gameObject.activeSelf) {
 				holders.Remove(holder);
 			}
 		}
@@ -198,9 +198,10 @@ public class DuoController : MonoBehaviour {
 		newController.Speak.PassActions(oldController.Speak, carryOverActions: true);
 	}
 	public void SetPController(bool isPlayerControlling, bool reset = false) {
-		// With reset false, a call matching the current side does nothing, even while paused
-		// controls are in place.
+		// With reset false, a call matching the current side does nothing, and while paused
+		// controls are in place it only records the side that HolderUpdate restores.
 		if (isPlayerControlling != isPlayer || reset) {
+			if (holdBuffer && !reset) { isPlayer = isPlayerControlling; return; }
 			PController oldControls = controls;
 			if (isPlayerControlling) { controls = p_playerControls; }
 			else { controls = p_aiControls; }

@@ -80,7 +80,14 @@ public class ControlTests : SceneTest {
 		holder.SetActive(false);
 		Frames(1);
 		Assert.Same(aiSide, bot.controls);
+		GameObject cutscene = Make("Cutscene");
+		bot.AddHolder(cutscene.AddComponent<AIPControllerHolder>());
+		Frames(1);
 		bot.SetPController(true);
+		Assert.IsType<AsleepController>(bot.controls);
+		Object.Destroy(cutscene);
+		Frames(2);
+		Assert.IsType<PlayerPController>(bot.controls);
 		DuoController.universalPause = true;
 		Frames(1);
 		Fire();
