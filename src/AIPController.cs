@@ -34,7 +34,7 @@ public class AIPController : PController, IUseGM_ClassUpdater {
 	public override PAction Speak { get; set; }
 
     public AIPController() : base() {
-		// Registered for the object's whole life; removal happens only in the finalizer.
+		// Registered for the object's whole life; an AIPControllerHolder removes it when destroyed.
 		GM_ClassUpdater.lateUpdater += Tick;
 		TriggerAction = new PAction();
 		SubAction = new PAction();

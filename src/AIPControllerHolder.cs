@@ -6,4 +6,9 @@ using UnityEngine;
 public class AIPControllerHolder : MonoBehaviour {
 	// An initializer, so the controller exists before any Awake reads it.
 	public AIPController controller = new AIPController();
+
+	// The controller ticks from a static event, so it is released with its holder.
+	private void OnDestroy() {
+		GM_ClassUpdater.lateUpdater -= controller.Tick;
+	}
 }

@@ -145,6 +145,10 @@ public class ControlTests : SceneTest {
 		Assert.False(ai.TriggerAction.isPressed);
 		Frames(1);
 		Assert.Equal((Vector2.zero, Vector2.zero), (bot.controls.Aim, bot.controls.Movement));
+		ai.Aim = Vector2.right;
+		Object.Destroy(bot.gameObject);
+		Frames(2);
+		Assert.Equal(Vector2.right, ai.Aim);
 	}
 
 	[Fact]
