@@ -30,7 +30,8 @@ public class ScreenProperties : IUseGM_ClassUpdater
 
     public void Tick()
     {
-        if (!track) { return; }
+        // A destroyed track releases this tick, which the static event would otherwise keep for good.
+        if (!track) { GM_ClassUpdater.lateUpdater -= Tick; return; }
 
         if (IsInScreenView(track.position, r))
         {

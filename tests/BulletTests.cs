@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -21,16 +22,24 @@ public class BulletTests : CombatTest {
 		Bullet prefab = BulletPrefab(1);
 		prefab.lifespan = 0.5f;
 		Arm(prefab, 0.1f);
-		Bullet shot = Fire();
-		Seconds(0.6f);
-		Assert.False(shot);
+		// In a frame of its own, so no local of this one keeps the dead bullet reachable.
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		System.WeakReference Expired() {
+			Bullet first = Fire();
+			Seconds(0.6f);
+			Assert.False(first);
+			return new System.WeakReference(first);
+		}
+		System.WeakReference gone = Expired();
 		prefab.lifespan = 8;
 		prefab.speed = 10;
-		shot = Fire();
+		Bullet shot = Fire();
 		Seconds(3.3f);
 		Assert.True(shot);
 		Seconds(0.4f);
 		Assert.False(shot);
+		System.GC.Collect();
+		Assert.False(gone.IsAlive);
 	}
 
 	[Fact]
