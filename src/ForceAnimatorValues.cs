@@ -41,9 +41,10 @@ public class ForceAnimatorValues : MonoBehaviour
 }
 
 /// <summary>
-/// Name and value pair. The concrete subclasses carry [Serializable] so their lists appear in the
-/// inspector.
+/// Name and value pair. It and the concrete subclasses carry [Serializable], so their lists appear
+/// in the inspector with the name and value.
 /// </summary>
+[Serializable]
 public abstract class NamedValue<T>
 {
 	public StringReference name;

@@ -4,6 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Picks item i with probability weight / total weight.
 /// </summary>
+[System.Serializable]
 public abstract class WeightedRandom<T, G> where G : WeightedItem<T>
 {
     public List<G> items = new List<G>();

@@ -117,10 +117,12 @@ public class MiscTests : SceneTest {
 		var start = ScriptableObject.CreateInstance<AnimBehaviourStartAtRandomTime>();
 		start.randomSpeedOffset = 0.4f;
 		animator.AddBehaviour(start);
-		ForceAnimatorValues force = animator.gameObject.AddComponent<ForceAnimatorValues>();
+		ForceAnimatorValues force = Make("Force").AddComponent<ForceAnimatorValues>();
+		force.animator = animator;
 		force.bools.Add(new NamedBool { name = S("Open"), value = true });
 		force.floats.Add(new NamedFloat { name = S("Open") });
 		force.ints.Add(new NamedInt { name = S("Level"), value = 2 });
+		force = Object.Instantiate(Engine.MakePrefab(force.gameObject)).GetComponent<ForceAnimatorValues>();
 		Frames(1);
 		animator.Play("Idle");
 		float speed = animator.speed;

@@ -298,8 +298,10 @@ namespace UnityEngine {
 
 		static bool IsEngineType(Type t) => t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 
+		/// <summary>A plain class's inherited fields count only up to its first base without [Serializable].</summary>
 		static IEnumerable<FieldInfo> SerializedFields(Type type) {
-			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object)
+				&& (typeof(Object).IsAssignableFrom(t) || IsEngineType(t) || t.IsDefined(typeof(SerializableAttribute), false)); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType)
 						&& (f.IsPublic || IsEngineType(t) || f.IsDefined(typeof(SerializeField))))
