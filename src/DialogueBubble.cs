@@ -85,6 +85,7 @@ public class DialogueBubble: ActionableBehaviour {
     {
         active = false;
         StopAllCoroutines ();
+        bubbleAnimation.currentAnimation = arrowAnimation.currentAnimation = sendTextCoroutine = null;
         bubbleAnimation.rectTransform.sizeDelta = minSize;
         bubbleAnimation.rectTransform.gameObject.SetActive ( false );
         arrowAnimation.rectTransform.sizeDelta = minSize;
@@ -107,6 +108,9 @@ public class DialogueBubble: ActionableBehaviour {
             animatingText = null;
             textLineIndex = -1;
             ClearText ();
+            if ( sendTextCoroutine != null )
+                StopCoroutine ( sendTextCoroutine );
+            sendTextCoroutine = null;
             // Shrinking with deactivate hides the bubble after the animation, not immediately.
             Resize ( minSize, bubbleAnimation, true, true );
         }
@@ -234,6 +238,7 @@ public class DialogueBubble: ActionableBehaviour {
         if ( hide ) {
             if ( textAnimation != null )
                 StopCoroutine ( textAnimation );
+            textAnimation = null;
             textBox.canvasRenderer.SetAlpha ( 0 );
             HideButton ();
         }
@@ -407,9 +412,8 @@ public class DialogueBubble: ActionableBehaviour {
         // Opened/closed events fire only when a bubble resize finishes, reading active at that
         // moment, so closing fires BubbleClosed after the shrink.
         if ( rectAnimation == bubbleAnimation ) BubbleEvent ();
-        // isResizing is shared by bubble and arrow, so an arrow resize ending can clear it while
-        // the bubble is still resizing.
-        isResizing = false;
+        // isResizing is shared by bubble and arrow, so it clears only once neither is resizing.
+        isResizing = bubbleAnimation.currentAnimation != null || arrowAnimation.currentAnimation != null;
     }
 
     void ShowButton () {

@@ -194,6 +194,55 @@ public class DialogueTests : StoryTest {
 	}
 
 	[Fact]
+	public void ClosingTheBubbleMidLineEndsTheLine() {
+		World();
+		Player();
+		DialogueSpeaker guard = Speaker(Make("Guard"), "Guard");
+		Frames(1);
+		guard.Speak("Hello there.");
+		Seconds(0.2f);
+		DialogueBubble bubble = guard.dialogueBubble;
+		Assert.True(bubble.Skippable);
+		guard.StopSpeaking();
+		Frames(1);
+		Assert.False(bubble.Skippable);
+		Assert.False(bubble.IsSpeaking);
+	}
+
+	[Fact]
+	public void ClosingTheBubbleWhileItGrowsTypesNothing() {
+		World();
+		Player();
+		DialogueSpeaker guard = Speaker(Make("Guard"), "Guard");
+		Frames(1);
+		guard.Speak("Hello there.");
+		Frames(2);
+		guard.StopSpeaking();
+		Seconds(1);
+		Assert.Equal("", guard.dialogueBubble.textBox.text);
+		Assert.False(guard.dialogueBubble.IsSpeaking);
+	}
+
+	[Fact]
+	public void BubbleDisabledMidLineSpeaksAgainWhenEnabled() {
+		World();
+		Player();
+		DialogueSpeaker guard = Speaker(Make("Guard"), "Guard");
+		Frames(1);
+		guard.Speak(string.Join(" ", System.Linq.Enumerable.Repeat("word", 10)));
+		Frames(3);
+		DialogueBubble bubble = guard.dialogueBubble;
+		bubble.gameObject.SetActive(false);
+		Frames(1);
+		bubble.gameObject.SetActive(true);
+		bubble.SendText("Hi", false);
+		Seconds(1);
+		Assert.Equal("Hi", bubble.textBox.text);
+		Assert.True(bubble.arrowAnimation.rectTransform.gameObject.activeSelf);
+		Assert.False(bubble.IsSpeaking);
+	}
+
+	[Fact]
 	public void RoomResetEndsDialogueAndFreesButtons() {
 		World();
 		Player();
