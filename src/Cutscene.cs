@@ -75,6 +75,6 @@ public class Cutscene
         isPlaying = false;
     }
     public void EndCutscene() {
-
+        isPlaying = false;
     }
 }

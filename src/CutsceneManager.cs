@@ -78,6 +78,7 @@ public class CutsceneManager : SingletonBehaviour<CutsceneManager>
         CutsceneOverride playerCutsceneOverride = PossessTracker.currentTarget.GetComponent<CutsceneOverride>();
         if (playerCutsceneOverride)
         {
+            playerCutsceneOverride.StopMoving();
             playerCutsceneOverride.isActive = false;
         }
     }

@@ -46,7 +46,7 @@ public class CutsceneOverride : AIPControllerHolder
     public void MoveToPoint(Vector2 position, float speed, bool overrideCurrentMovement = true) {
         if (c_MoveToPoint != null) {
             // With override off, an ongoing walk wins and the new request is dropped.
-            if (overrideCurrentMovement) { StopCoroutine(c_MoveToPoint); }
+            if (overrideCurrentMovement) { StopMoving(); }
             else { return; }
         }
 
@@ -57,12 +57,15 @@ public class CutsceneOverride : AIPControllerHolder
         if (c_MoveToPoint != null) {
             StopCoroutine(c_MoveToPoint);
             c_MoveToPoint = null;
+            if (animator) { animator.SetFloat("RunSpeed", 0); }
+            isActive = activeBuffer;
         }
     }
     private IEnumerator c_MoveToPoint;
+    private bool activeBuffer;
     private IEnumerator _MoveToPoint(Vector2 position, float speed) {
         // Setting Up
-        bool activeBuffer = isActive;
+        activeBuffer = isActive;
         isActive = true;
 
         SpriteSelectiveMirrorer mirrorer = GetComponent<SpriteSelectiveMirrorer>();
@@ -78,12 +81,12 @@ public class CutsceneOverride : AIPControllerHolder
             transform.position = new Vector3(newPosition.x, newPosition.y, transform.position.z);
 
             // Uses the field moveSpeed, not the speed argument, when scaling the animation value.
-            animator.SetFloat("RunSpeed", (Mathf.Abs(Vector2.Distance(currentPosition, newPosition) * moveSpeed)).SmoothStop(2));
+            if (animator) { animator.SetFloat("RunSpeed", (Mathf.Abs(Vector2.Distance(currentPosition, newPosition) * moveSpeed)).SmoothStop(2)); }
 
             yield return new WaitForEndOfFrame();
         }
 
-        animator.SetFloat("RunSpeed", 0);
+        if (animator) { animator.SetFloat("RunSpeed", 0); }
 
         // Reset
         isActive = activeBuffer;

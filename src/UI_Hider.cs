@@ -102,6 +102,7 @@ public class UI_Hider : MonoBehaviour
             yield return null;
             t += Time.deltaTime / time;
         }
+        transform.position = Vector2.Lerp(startPosition, position, animation.Evaluate(1));
 
         transitionCoroutune = null;
     }

@@ -77,6 +77,19 @@ public class CutsceneTests : StoryTest {
 	}
 
 	[Fact]
+	public void EndingACutsceneMidWalkStopsTheWalkAndHandsControlBack() {
+		Walker(0, 2);
+		Frames(1);
+		CutsceneManager.Instance.Play(new Cutscene { sceneActions = new[] { new Cutscene.SceneAction(new Vector2(1, 0), false) } }, player.transform);
+		Frames(5);
+		CutsceneManager.Instance.EndCutscene();
+		Seconds(1);
+		Assert.InRange(player.transform.position.x, 0.1f, 0.3f);
+		Assert.False(walker.isMoving);
+		Assert.True(duo.isPlayer);
+	}
+
+	[Fact]
 	public void AWalkOutsideACutsceneHandsControlBackAndKeepsItsPoint() {
 		Walker(0, 2);
 		Frames(1);
@@ -104,5 +117,16 @@ public class CutsceneTests : StoryTest {
 		hud.Hide();
 		Seconds(0.5f);
 		Assert.Equal(new Vector3(0, 2, 0), hud.transform.position);
+	}
+
+	[Fact]
+	public void AHiderReachesItsPointAtAnyFrameTime() {
+		World();
+		Player();
+		UI_Hider hud = Hider(5);
+		Frames(1);
+		hud.Hide();
+		Frames(10, 0.03f);
+		Assert.Equal(new Vector3(0, 7, 0), hud.transform.position);
 	}
 }
