@@ -14,6 +14,6 @@ public sealed class TransitionRenderer : PostProcessEffectRenderer<Transition>
         sheet.properties.SetFloat("_Fade", settings.fade);
         // The shader takes the toggle as a float: 1 when on, 0 when off.
         sheet.properties.SetFloat("_Distort", settings.distort ? 1 : 0);
-        context.command.BlitFullscreenTriangle(context.source, context.destination, settings.material);
+        context.command.BlitFullscreenTriangle(context.source, context.destination, sheet, 0);
     }
 }

@@ -66,9 +66,9 @@ public class SceneLoadTests : SceneTest {
 		effect.material = new Material(Shader.Find("T"));
 		var context = new PostProcessRenderContext { source = new RenderTexture(), destination = new RenderTexture() };
 		new TransitionRenderer { settings = effect }.Render(context);
-		MaterialPropertyBlock sheet = context.propertySheets.Get(Shader.Find("Shader Graphs/TransitionShader")).properties;
-		Assert.Equal((0.25f, 1f, 1f), (sheet.GetFloat("_Cutoff"), sheet.GetFloat("_Fade"), sheet.GetFloat("_Distort")));
-		Assert.Equal((context.source, context.destination, effect.material), context.command.blits[0]);
+		PropertySheet sheet = context.propertySheets.Get(Shader.Find("Shader Graphs/TransitionShader"));
+		Assert.Equal((0.25f, 1f, 1f), (sheet.properties.GetFloat("_Cutoff"), sheet.properties.GetFloat("_Fade"), sheet.properties.GetFloat("_Distort")));
+		Assert.Equal((context.source, context.destination, sheet.material), context.command.blits[0]);
 		GameObject camera = Make("Camera");
 		camera.AddComponent<SimpleBlit>().TransitionMaterial = effect.material;
 		RenderTexture screen = new RenderTexture();

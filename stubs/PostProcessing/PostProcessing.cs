@@ -18,8 +18,6 @@ namespace UnityEngine.Rendering {
 	public class CommandBuffer {
 		/// <summary>Every blit recorded, in order.</summary>
 		public readonly List<(RenderTexture source, RenderTexture destination, Material material)> blits = new List<(RenderTexture, RenderTexture, Material)>();
-
-		public void BlitFullscreenTriangle(RenderTexture source, RenderTexture destination, Material material) => blits.Add((source, destination, material));
 	}
 }
 
@@ -51,7 +49,14 @@ namespace UnityEngine.Rendering.PostProcessing {
 	}
 
 	public class PropertySheet {
+		public Material material { get; internal set; }
 		public readonly MaterialPropertyBlock properties = new MaterialPropertyBlock();
+	}
+
+	public static class RuntimeUtilities {
+		/// <summary>Records a blit through the sheet's material; the sheet's properties go with it.</summary>
+		public static void BlitFullscreenTriangle(this CommandBuffer command, RenderTexture source, RenderTexture destination, PropertySheet propertySheet, int pass) =>
+			command.blits.Add((source, destination, propertySheet.material));
 	}
 
 	public class PropertySheetFactory {
@@ -59,7 +64,7 @@ namespace UnityEngine.Rendering.PostProcessing {
 
 		/// <summary>One sheet per shader, matched by shader name.</summary>
 		public PropertySheet Get(Shader shader) {
-			if (!sheets.TryGetValue(shader.name, out PropertySheet sheet)) sheets[shader.name] = sheet = new PropertySheet();
+			if (!sheets.TryGetValue(shader.name, out PropertySheet sheet)) sheets[shader.name] = sheet = new PropertySheet { material = new Material(shader) };
 			return sheet;
 		}
 	}
