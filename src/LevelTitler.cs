@@ -24,10 +24,10 @@ public class LevelTitler : SingletonBehaviour<LevelTitler>
 
     public void Display(string title, string subtitle, float startDelay = 0)
     {
-        // A new Display replaces any sequence still running.
+        // A new Display replaces any sequence still running, with the fades it started.
         if (c_DisplayCoroutine != null)
         {
-            StopCoroutine(c_DisplayCoroutine);
+            StopAllCoroutines();
         }
         c_DisplayCoroutine = DisplayCoroutine(title, subtitle, startDelay);
         StartCoroutine(c_DisplayCoroutine);

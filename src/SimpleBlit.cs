@@ -16,5 +16,6 @@ public class SimpleBlit : MonoBehaviour
                 Graphics.Blit(src, dst, TransitionMaterial);
             
             }
+            else Graphics.Blit(src, dst);
     }
 }

@@ -58,6 +58,12 @@ public class UI_Health : MonoBehaviour
         emptyHeart.SetColor("_B_Color", HeartEmptyColor);
     }
 
+    void OnDestroy()
+    {
+        // The tracked Health may outlive this UI, so its handler is removed here.
+        if (healthTracker) healthTracker.OnHealthChanged -= HealthSystem_OnHealthChanged;
+    }
+
     private void HealthSystem_OnHealthChanged(object sender, EventArgs e)
     {
         DrawHealth();

@@ -15,6 +15,12 @@ public class test2 : MonoBehaviour
         rend.material = material;
     }
 
+    // The material made in Start belongs to this component alone.
+    void OnDestroy()
+    {
+        if (rend) Destroy(rend.material);
+    }
+
     void LateUpdate()
     {
         if (Input.GetKeyDown(KeyCode.Space))

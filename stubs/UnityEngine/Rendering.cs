@@ -21,6 +21,7 @@ namespace UnityEngine {
 
 	public static class Graphics {
 		public static void Blit(Texture source, RenderTexture dest, Material mat) => dest.blitMaterial = mat;
+		public static void Blit(Texture source, RenderTexture dest) => dest.blitMaterial = null;
 	}
 
 	public class Material : Object {
